@@ -1,0 +1,5 @@
+public enum EventID
+{
+    GuideDone,
+    NeedGuide,
+}

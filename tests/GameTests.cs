@@ -1,0 +1,53 @@
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The host's scene and frame loop, from cleared PlayerPrefs.
+public class GameTests
+{
+    readonly StringWriter log = new StringWriter();
+    readonly List<object> needGuide = new List<object>();
+
+    public GameTests()
+    {
+        Console.SetOut(log);
+        PlayerPrefs.DeleteAll();
+    }
+
+    // The scripts' static fields as a new start of the program has them.
+    void NewStart(params string[] commands)
+    {
+        FirstAdsScript.isLoadFirst = FirstAdsScript.isCompleteView = false;
+        EventDispatcher.listeners.Clear();
+        Host.Build();
+        Host.board.RegisterListener(EventID.NeedGuide, (sender, param) => needGuide.Add(param));
+        Run(commands);
+    }
+
+    static void Run(params string[] commands) => Array.ForEach(commands, Host.Command);
+
+    static GameObject Find(string name) => Engine.scene.Single(go => go.name == name);
+
+    [Fact]
+    public void CellsArePlacedByIndexReusedAndCleared()
+    {
+        NewStart("wait 0.1", "cell 23", "cell 5", "clear 99");
+        GameObject first = Find("1"), second = Find("2");
+        Assert.True(Host.board._myaudio.isPlaying && first.activeSelf);
+        Assert.Equal(new Vector3(-96, 160), first.transform.localPosition);
+        Assert.Equal(new Vector3(32, 288), second.transform.localPosition);
+        Assert.Same(Host.board._defaultSprite, first.GetComponent<Image>().sprite);
+        Run("clear 23");
+        Assert.False(first.activeSelf);
+        Assert.True(second.activeSelf);
+        Run("cell 7");
+        Assert.Equal(new Vector3(160, 288), Find("1").transform.localPosition);
+        Assert.True(first.activeSelf);
+        Run("clearall");
+        Assert.False(first.activeSelf || second.activeSelf);
+    }
+}
