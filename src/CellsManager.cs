@@ -147,6 +147,11 @@ public class CellsManager : MonoBehaviour
             tempObject.name = "Particle " + _myPars.Count.ToString();
             _tempPar.Play();
         }
+        if (!isCalledCollectPar)
+        {
+            isCalledCollectPar = true;
+            StartCoroutine(CollectPar());
+        }
     }
 
     /// <summary>

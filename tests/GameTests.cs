@@ -50,4 +50,14 @@ public class GameTests
         Run("clearall");
         Assert.False(first.activeSelf || second.activeSelf);
     }
+
+    [Fact]
+    public void StoppedParticlesAreCollectedAndReused()
+    {
+        NewStart("wait 0.1", "particle 23", "particle 5", "wait 2", "particle 45");
+        Assert.Equal(new Vector3(32, 32), Find("Particle 1").transform.localPosition);
+        Assert.True(Find("Particle 1").activeSelf);
+        Assert.False(Find("Particle 2").activeSelf);
+        Assert.DoesNotContain(Engine.scene, go => go.name == "Particle 3");
+    }
 }
