@@ -60,4 +60,53 @@ public class GameTests
         Assert.False(Find("Particle 2").activeSelf);
         Assert.DoesNotContain(Engine.scene, go => go.name == "Particle 3");
     }
+
+    [Fact]
+    public void SplashOpensTheGameAtOnceFirstThenAfterTheAdCountdownOrX()
+    {
+        NewStart("wait 0.02");
+        Assert.True(Find("Game").activeSelf);
+
+        NewStart("wait 1.5");
+        FirstAdsScript ads = Find("Splash").GetComponent<FirstAdsScript>();
+        Assert.Matches(@"\(True, True, False\)[\s\S]*\(True, True, False\)[\s\S]*\(False, False, True\)", log.ToString());
+        Assert.Equal(0f, ads._main.color.a, 3);
+        Assert.Equal(".", ads.mynumber.text);
+        Run("wait 1");
+        Assert.Equal(". . .", ads.mynumber.text);
+        Run("wait 6.4");
+        Assert.False(Find("Game").activeSelf);
+        Run("wait 0.2");
+        Assert.True(Find("Game").activeSelf);
+
+        NewStart("wait 0.5", "key X");
+        Assert.True(Find("Game").activeSelf);
+    }
+
+    [Fact]
+    public void NamePromptSubmitsANameAndClosesWhenTheServerAnswers()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        HTTPControllerScript.url = "http://127.0.0.1:" + port + "/score";
+        PlayerPrefs.SetString("NameOfMe", "guest");
+        NewStart("wait 0.02");
+        Assert.True(Host.prompt.gameObject.activeSelf);
+        Run("name   ", "wait 1");
+        Assert.False(Host.prompt.gameObject.activeSelf);
+        Assert.Equal("guest", PlayerPrefs.GetString("NameOfMe"));
+
+        NewStart("key X", "name Ann", "wait 1");
+        Assert.Equal(2, log.ToString().Split("Error:").Length);
+        Assert.True(Host.prompt.gameObject.activeSelf);
+        using HttpListener server = ScoreServer.Start(port);
+        Run("name Bob", "wait 1");
+        Assert.False(Host.prompt.gameObject.activeSelf);
+        Assert.Equal(0, ScoreServer.scores["Bob"]);
+
+        NewStart("key X");
+        Assert.False(Host.prompt.gameObject.activeSelf);
+    }
 }
