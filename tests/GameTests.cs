@@ -109,4 +109,41 @@ public class GameTests
         NewStart("key X");
         Assert.False(Host.prompt.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void GuideLeadsThreeStepsThenFadesOutForGood()
+    {
+        NewStart("wait 1.1");
+        GuideController guide = Find("Guide").GetComponent<GuideController>();
+        Transform hand = guide._myhand.transform;
+        Assert.Equal(new Vector3(-205, -498), hand.localPosition);
+        Run("wait 2");
+        Assert.InRange(hand.localPosition.x, -150, -50);
+        Run("wait 1");
+        Assert.False(guide._myhand.activeSelf);
+        Assert.Equal(new Vector3(-12, -5), hand.localPosition);
+
+        Run("guide");
+        Assert.Equal(new Vector3(16, -498), hand.localPosition);
+        Run("wait 2", "guide", "wait 1.5");
+        Assert.Equal(new object[] { 1, 2, 3 }, needGuide);
+        Assert.True(guide._myhand.activeSelf);
+        Run("wait 1.6");
+        Assert.False(guide._myhand.activeSelf);
+        Assert.Equal(new Vector3(49, -74), hand.localPosition);
+
+        Run("guide", "wait 1");
+        Assert.False(guide._txtTap.activeSelf);
+        Assert.Equal(0.2f, guide._txtStart.color.a, 3);
+        Run("wait 1");
+        Assert.Equal(1f, guide._txtStart.color.a, 3);
+        Run("wait 0.9");
+        Assert.True(guide.gameObject.activeSelf);
+        Run("wait 0.2");
+        Assert.False(guide.gameObject.activeSelf);
+
+        NewStart("key X", "wait 3", "guide");
+        Assert.False(Find("Guide").activeSelf);
+        Assert.Equal(3, needGuide.Count);
+    }
 }
