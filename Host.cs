@@ -96,7 +96,7 @@ public static class Host
             Image image = go.GetComponent<Image>();
             Console.WriteLine(indent + go.name + " " + go.transform.localPosition
                 + (text != null ? " \"" + text.text + "\" alpha " + text.color.a.ToString("0.00") : "")
-                + (image != null ? " " + image.sprite?.name + " alpha " + image.color.a.ToString("0.00") : "")
+                + (image != null ? " " + (image.sprite?.name ?? "image") + " alpha " + image.color.a.ToString("0.00") : "")
                 + (go.GetComponent<AudioSource>()?.isPlaying == true ? " audio playing" : "")
                 + (go.GetComponent<ParticleSystem>()?.isStopped == false ? " playing" : ""));
             Print(go.transform, indent + "  ");
