@@ -75,7 +75,7 @@ public class FirstAdsScript : MonoBehaviour
             LoadFirstAds();
             isReadComplete = false;
         }
-        if (isCompleteView == true)
+        if (isCompleteView)
         {
             closeAds();
         }
@@ -96,17 +96,17 @@ public class FirstAdsScript : MonoBehaviour
             {
                 if (number % 3 == 0)
                 {
-                    mynumber.text = (". .").ToString();
+                    mynumber.text = ". .";
                 }
                 else
                 {
                     if (number % 3 == 1)
                     {
-                        mynumber.text = (". . .").ToString();
+                        mynumber.text = ". . .";
                     }
                     else
                     {
-                        mynumber.text = (".").ToString();
+                        mynumber.text = ".";
                     }
                 }
                 oldnumber = number;
