@@ -26,8 +26,7 @@ public class GuideController : MonoBehaviour
         isFirstBlock = false;
         isSecondBlock = false;
         isGuide = 0;
-        var _stateGuide = PlayerPrefs.GetInt("SEEN_GUIDE", 0);
-        if (_stateGuide == 1)
+        if (PlayerPrefs.GetInt("SEEN_GUIDE", 0) == 1)
         {
             // Deactivating inside Awake stops OnEnable and Start from running, so no listener or
             // hand animation starts.
