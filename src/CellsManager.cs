@@ -9,8 +9,8 @@ using System.Collections.Generic;
 public class CellsManager : MonoBehaviour
 {
     static public CellsManager _instance;
-    Object _cellPrefabs;
-    Object ParticlePrefabs;
+    Object _cellPrefab;
+    Object _particlePrefab;
     List<CellScript> _mycells;
     List<ParticleSystem> _myPars;
     CellScript _tempScript;
@@ -69,8 +69,8 @@ public class CellsManager : MonoBehaviour
         if (isNeedNew)
         {
             // The prefab is loaded once on first need and kept for later instantiations.
-            if (_cellPrefabs == null) _cellPrefabs = Resources.Load("Prefabs/Cell");
-            tempObject = (GameObject)Instantiate(_cellPrefabs);
+            if (_cellPrefab == null) _cellPrefab = Resources.Load("Prefabs/Cell");
+            tempObject = (GameObject)Instantiate(_cellPrefab);
             tempObject.transform.SetParent(this.transform);
             tempObject.transform.localPosition = _tempPosi;
             tempObject.transform.localScale = Vector3.one;
@@ -137,14 +137,14 @@ public class CellsManager : MonoBehaviour
 
         if (isNeedNew)
         {
-            if (ParticlePrefabs == null) ParticlePrefabs = Resources.Load("Prefabs/Particle");
-            tempObject = (GameObject)Instantiate(ParticlePrefabs);
+            if (_particlePrefab == null) _particlePrefab = Resources.Load("Prefabs/Particle");
+            tempObject = (GameObject)Instantiate(_particlePrefab);
             tempObject.transform.SetParent(this.transform);
             tempObject.transform.localPosition = _tempPosi;
             tempObject.transform.localScale = Vector3.one;
             _tempPar = tempObject.GetComponent<ParticleSystem>();
             _myPars.Add(_tempPar);
-            tempObject.name = "Particle " + _myPars.Count.ToString();
+            tempObject.name = "Particle " + _myPars.Count;
             _tempPar.Play();
         }
         if (!isCalledCollectPar)
